@@ -344,7 +344,7 @@ namespace SolveSudoku
 					if (gamePos != -1)
 					{
 						bool result = true;
-						int game = ((int)difficulty[gamePos])%difficulty.Count;
+						int game = GameId(gamePos);
 						for (int i = 0; i < 9; i++)
 							for (int j = 0; j < 9; j++)
 							{
@@ -480,9 +480,9 @@ namespace SolveSudoku
 			progress.Progress.Maximum = 10000;
 			gamePos = -1;
 
-			byte[,,] games = new byte[10000, 9, 9];
-			bool[] completed = new bool[10000];
-			ArrayList difficulty = new ArrayList();
+			games = new byte[10000, 9, 9];
+			completed = new bool[10000];
+			difficulty = new ArrayList();
 
 			NewRandomSudoku nrs = new NewRandomSudoku();
 			SolveSudoku ss = new SolveSudoku();
@@ -504,6 +504,9 @@ namespace SolveSudoku
 
 				progress.Progress.Value += 1;
 			}
+
+			// An aborted run keeps one completed flag per game made.
+			Array.Resize(ref completed, difficulty.Count);
 
 			// Sorting the packed values orders by level first and game index second, so position 0
 			// is the easiest game.
@@ -711,12 +714,12 @@ namespace SolveSudoku
 
 		private int Level(int pos)
 		{
-			return ((int)difficulty[pos])/difficulty.Count;
+			return ((int)difficulty[pos])/10000;
 		}
 
 		private int GameId(int pos)
 		{
-			return ((int)difficulty[pos])%difficulty.Count;
+			return ((int)difficulty[pos])%10000;
 		}
 
 		private void LoadGame()

@@ -82,6 +82,19 @@ namespace SolveSudoku
         public int this[int y, int x]
         {
             get { return sudoku[y, x]; }
+            set
+            {
+                sudoku[y, x] = value;
+                // The digit is no longer a candidate in its row, column and box. Setting 0
+                // clears only bit 0, which is unused, so no mask changes.
+                int mask = ~(1 << value);
+                for (int i = 0; i < 9; i++)
+                {
+                    limits[y, i] &= mask;
+                    limits[i, x] &= mask;
+                    limits[y / 3 * 3 + i / 3, x / 3 * 3 + i % 3] &= mask;
+                }
+            }
         }
 
         public int ValidDigits(int y, int x)
