@@ -391,9 +391,11 @@ namespace SolveSudoku
 
 		private void miSolve_Click(object sender, System.EventArgs e)
 		{
-			// Locked before solving and unlocked again only if solving fails.
+			// Locked before solving; each cell gets its own lock back only if solving fails.
+			bool[] locked = new bool[81];
 			foreach (TextBox tb in board)
 			{
+				locked[tb.TabIndex] = tb.ReadOnly;
 				tb.ReadOnly = true;
 			}
 
@@ -420,7 +422,7 @@ namespace SolveSudoku
 			{
 				foreach (TextBox tb in board)
 				{
-					tb.ReadOnly = false;
+					tb.ReadOnly = locked[tb.TabIndex];
 				}
 
 				// Failure can also mean the solver hit its node cap, not that the board has no
@@ -477,7 +479,7 @@ namespace SolveSudoku
 		/// </summary>
 		private void GenerateGames()
 		{
-			progress.Progress.Maximum = 10000;
+			Invoke((MethodInvoker)delegate { progress.Progress.Maximum = 10000; });
 			gamePos = -1;
 
 			games = new byte[10000, 9, 9];
@@ -502,7 +504,7 @@ namespace SolveSudoku
 					for (int j = 0; j < 9; j++)
 						games[n,i,j] = (byte)s[i,j];
 
-				progress.Progress.Value += 1;
+				Invoke((MethodInvoker)delegate { progress.Progress.Value += 1; });
 			}
 
 			// An aborted run keeps one completed flag per game made.
@@ -549,10 +551,13 @@ namespace SolveSudoku
 					+ e.Message, "Error");
 			}
 
-			progress.Close();
-			Enabled = true;
-			BringToFront();
-			Activate();
+			Invoke((MethodInvoker)delegate
+			{
+				progress.Close();
+				Enabled = true;
+				BringToFront();
+				Activate();
+			});
 		}
 
 		private void miGenerateGames_Click(object sender, System.EventArgs e)
