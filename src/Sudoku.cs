@@ -158,16 +158,13 @@ namespace SolveSudoku
             // boxes.
             for (int y = 0; y < 9; y++)
             {
-                bool foundInCell = ValidRow(y);
-                if (!foundInCell)
+                if (!ValidRow(y))
                     return false;
 
-                foundInCell = ValidColumn(y);
-                if (!foundInCell)
+                if (!ValidColumn(y))
                     return false;
 
-                foundInCell = ValidBox(y / 3, y % 3);
-                if (!foundInCell)
+                if (!ValidBox(y / 3, y % 3))
                     return false;
             }
 
