@@ -1,6 +1,3 @@
-using System.Runtime;
-using System.Runtime.Serialization.Formatters.Binary;
-
 namespace SolveSudoku
 {
 	/// <summary>
